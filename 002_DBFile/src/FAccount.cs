@@ -1,0 +1,191 @@
+using System;
+using System.Text;
+using System.Data;
+using System.Net.Sockets;
+
+namespace DBFile
+{
+    public class FAccount : FObject, IFObject
+    {
+        public const string TABLE_NAME = "account";
+
+        public const int COL_IND_ID = 0;
+        public const int COL_IND_USERNAME = 1;
+        public const int COL_IND_PASSWORD = 2;
+        public const int COL_IND_ROLE = 3;
+        public const int COL_IND_DEPARTMENT_ID = 4;
+
+        public static string[] ColumnName = new string[] { "id", "username", "password", "role", "department_id" };
+        public static readonly int NUM_COLS = ColumnName.Length;
+
+        private string id;
+        private string username;
+        private string password;
+        private string role;
+        private string department_id;
+
+        public string this[int col_index]
+        {
+            get
+            {
+                switch (col_index)
+                {
+                    case 0: return id;
+                    case 1: return username;
+                    case 2: return password;
+                    case 3: return role;
+                    case 4: return department_id;
+                    default:
+                        return null;
+                }
+            }
+            set
+            {
+                switch (col_index)
+                {
+                    case 0: id = value; break;
+                    case 1: username = value; break;
+                    case 2: password = value; break;
+                    case 3: role = value; break;
+                    case 4: department_id = value; break;
+                }
+            }
+        }
+
+        public FAccount()
+        {
+        }
+
+        public FAccount(DataRow dr)
+        {
+            this[0] = dr[0].ToString();
+            this[1] = dr[1].ToString();
+            this[2] = dr[2].ToString();
+            this[3] = dr[3].ToString();
+            this[4] = dr[4].ToString();
+        }
+
+        public string ID
+        {
+            get
+            {
+                return id;
+            }
+            set
+            {
+                id = value;
+            }
+        }
+        public string UserName
+        {
+            get
+            {
+                return username;
+            }
+            set
+            {
+                username = value;
+            }
+        }
+        public string Password
+        {
+            get
+            {
+                return password;
+            }
+            set
+            {
+                password = value;
+            }
+        }
+        public string Role
+        {
+            get
+            {
+                return role;
+            }
+            set
+            {
+                role = value;
+            }
+        }
+        public string DepartmentId
+        {
+            get
+            {
+                return department_id;
+            }
+            set
+            {
+                department_id = value;
+            }
+        }
+
+        public int Add(string new_id)
+        {
+            this[0] = new_id;
+            string data = FormatRecord();
+            return FObject.AddData(TABLE_NAME, data, Convert.ToInt32(new_id));
+        }
+        public int Add()
+        {
+            DBFile dbf = new DBFile(TABLE_NAME);
+            return Add(dbf.GetMaxId().ToString());
+        }
+        public int Update()
+        {
+            int k = 0;
+            if (int.TryParse(this[0], out k))
+            {
+                return FObject.UpdateData(TABLE_NAME, FormatRecord(), k);
+            }
+            return 0;
+        }
+        public string FormatRecord()
+        {
+            StringBuilder sb = new StringBuilder();
+            for (int i = 0; i < ColumnName.Length; i++)
+            {
+                sb.Append(this[i]);
+                if (i != ColumnName.Length - 1)
+                {
+                    sb.Append("\t");
+                }
+            }
+            return sb.ToString();
+        }
+
+        public static FAccount GetFAccountById(string id)
+        {
+            DataRow dr = FObject.GetDataByKey(FAccount.TABLE_NAME, "id", id);
+            if (dr == null) 
+                return null;
+            FAccount user = new FAccount();
+            for (int i = 0; i < FAccount.ColumnName.Length; i++)
+            {
+                user[i] = dr[i].ToString();
+            }
+            return user;
+        }
+
+        public static int CheckLogin(string username, string password, out FAccount fa)
+        {
+            if (!DBFile.CheckDBDir())
+            {
+                fa = null;
+                return -1;
+            }
+            DataTable dt = FObject.GetAllData(FAccount.TABLE_NAME);
+            for (int i = 0; i < dt.Rows.Count; i++)
+            {
+                if (dt.Rows[i][1].ToString().Equals(username) && dt.Rows[i][2].ToString().Equals(password))
+                {
+                    fa = new FAccount(dt.Rows[i]);
+                    return 1;
+                }
+            }
+            fa = null;
+            return 0;
+        }
+    }
+}
