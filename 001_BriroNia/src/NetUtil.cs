@@ -8,8 +8,6 @@ using PcapDotNet.Core.Extensions;
 using PcapDotNet.Packets;
 using PcapDotNet.Packets.Ethernet;
 using PcapDotNet.Packets.IpV4;
-using PcapDotNet.Base;
-using PcapDotNet.Packets.Arp;
 using System.Collections.Generic;
 using System.Linq;
 using PcapDotNet.Packets.Udp;

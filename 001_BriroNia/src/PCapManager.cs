@@ -3,12 +3,10 @@ using System.Net;
 using System.Linq;
 using System.Collections.Generic;
 
-using PcapDotNet.Base;
 using PcapDotNet.Core;
 using PcapDotNet.Core.Extensions;
 using PcapDotNet.Packets;
 using PcapDotNet.Packets.Ethernet;
-using PcapDotNet.Packets.Icmp;
 using PcapDotNet.Packets.IpV4;
 
 namespace BriroNia

@@ -46,6 +46,9 @@ namespace BriroNia
         public string info;
     }
     /*QMsg*/
+    public enum QMsgType
+    {
+    }
     public enum NET_PROTOCOL_CMDTYPE
     {
         /// <summary>

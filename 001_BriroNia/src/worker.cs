@@ -137,6 +137,37 @@ namespace BriroNia
             qSnapShot = new SnapShotQueue();
 
             if (FPS == null) FPS = new FramesPerSecond();
+
+            PacketHandler = ReceiveFrame;
+            PCapManager.PacketReceiverMain = new PacketReceiver(PacketHandler);
+            PCapManager.PacketReceiverMain.Start();
+        }
+
+        private static Dictionary<String, BMPInfo> dictBMPInfo = new Dictionary<String, BMPInfo>();
+
+        /// <summary>
+        /// Gathers a TX's frame packets (bytes 4-5 frame number, byte 7 first packet, then the
+        /// image) and queues the frame as a SnapShot when a header-only packet ends it.
+        /// </summary>
+        private static void ReceiveFrame(PacketInfo packet)
+        {
+            byte[] bs = packet.Payload;
+            if (bs.Length < 10 || !NetUtil.CheckHeader(bs, 0)) return;
+            BMPInfo bmp;
+            if (!dictBMPInfo.TryGetValue(packet.Source, out bmp))
+            {
+                bmp = new BMPInfo { Name = packet.Source };
+                dictBMPInfo.Add(packet.Source, bmp);
+            }
+            if (bs[7] == 1) bmp.Clear();
+            if (bs.Length > 10)
+            {
+                bmp.AddFrameData(bs.Skip(10));
+                return;
+            }
+            if (bmp.IsBufferEmpty()) return;
+            qSnapShot.Enqueue(new SnapShot { ID = packet.Source, Name = packet.Source, SequenceNo = bs[4] * 0x100 + bs[5], DataBytes = bmp.FrameDataToArray() });
+            bmp.Clear();
         }
 
         public static void InitPacketCapture(String localIP)

@@ -1,0 +1,7 @@
+namespace BriroNia
+{
+    public enum VWScreenMode
+    {
+        LandScape,
+    }
+}
