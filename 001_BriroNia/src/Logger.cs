@@ -93,8 +93,7 @@ namespace BriroNia
         {
             string logPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
             DateTime n = DateTime.Now;
-            // Writes to the path of the "log" folder itself, the same path the other methods
-            // create as a directory.
+            logPath = Path.Combine(logPath, String.Format("exception_{0:d4}{1:d2}{2:d2}.log", n.Year, n.Month, n.Day));
             using (var sw = new StreamWriter(logPath, true, Encoding.UTF8))
             {
                 sw.WriteLine(String.Format("{0:d2}:{1:d2}:{2:d2}.{3:d} {4}", n.Hour, n.Minute, n.Second, n.Millisecond, msg));

@@ -73,7 +73,7 @@ namespace BriroNia.SoIPAgent
             {
                 if (element.Attribute("name").Value == monitor)
                 {
-                    element.SetAttributeValue("enabled", enabled ? "1" : "0");
+                    element.SetAttributeValue("enable", enabled ? "1" : "0");
                     break;
                 }
             }
