@@ -2,9 +2,11 @@
 // that BriroNia calls and hands the real capture on to SharpPcap and PacketDotNet.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Threading;
 using PcapDotNet.Packets;
 using PcapDotNet.Packets.Ethernet;
 using PcapDotNet.Packets.IpV4;
@@ -40,8 +42,10 @@ namespace PcapDotNet.Core
         public PacketCommunicator Open(int snapshotLength, PacketDeviceOpenAttributes attributes, int readTimeout)
         {
             var mode = attributes == PacketDeviceOpenAttributes.Promiscuous ? DeviceModes.Promiscuous : DeviceModes.None;
-            Device.Open(new DeviceConfiguration { Snaplen = snapshotLength, Mode = mode, ReadTimeout = readTimeout });
-            return new PacketCommunicator(Device);
+            Device.Open(new DeviceConfiguration { Snaplen = snapshotLength, Mode = mode, ReadTimeout = readTimeout, Immediate = true });
+            // Polled without blocking: a blocking read on Linux may outwait its timeout while no packet comes.
+            Device.NonBlockingMode = true;
+            return new PacketCommunicator(Device, readTimeout);
         }
     }
 
@@ -62,8 +66,13 @@ namespace PcapDotNet.Core
     public class PacketCommunicator : IDisposable
     {
         readonly LibPcapLiveDevice device;
+        readonly int readTimeout;
 
-        internal PacketCommunicator(LibPcapLiveDevice device) { this.device = device; }
+        internal PacketCommunicator(LibPcapLiveDevice device, int readTimeout)
+        {
+            this.device = device;
+            this.readTimeout = readTimeout;
+        }
 
         public BerkeleyPacketFilter CreateFilter(string filterString)
         {
@@ -79,23 +88,29 @@ namespace PcapDotNet.Core
         public PacketCommunicatorReceiveResult ReceivePacket(out Packet packet)
         {
             packet = null;
-            lock (this)
+            PacketCapture capture;
+            var waited = Stopwatch.StartNew();
+            while (true)
             {
-                PacketCapture capture;
-                if (!device.Opened || device.GetNextPacket(out capture) != GetPacketStatus.PacketRead)
-                    return PacketCommunicatorReceiveResult.Timeout;
-                var ip = capture.GetPacket().GetPacket().Extract<PacketDotNet.IPv4Packet>();
-                var udp = ip == null ? null : ip.Extract<PacketDotNet.UdpPacket>();
-                packet = new Packet();
-                if (udp != null)
-                    packet.IpV4 = new IpV4Datagram
-                    {
-                        Source = new IpV4Address(ip.SourceAddress.ToString()),
-                        Destination = new IpV4Address(ip.DestinationAddress.ToString()),
-                        Udp = new UdpDatagram { SourcePort = udp.SourcePort, DestinationPort = udp.DestinationPort, Payload = udp.PayloadData }
-                    };
-                return PacketCommunicatorReceiveResult.Ok;
+                lock (this)
+                {
+                    if (!device.Opened) return PacketCommunicatorReceiveResult.Timeout;
+                    if (device.GetNextPacket(out capture) == GetPacketStatus.PacketRead) break;
+                }
+                if (waited.ElapsedMilliseconds >= readTimeout) return PacketCommunicatorReceiveResult.Timeout;
+                Thread.Sleep(10);
             }
+            var ip = capture.GetPacket().GetPacket().Extract<PacketDotNet.IPv4Packet>();
+            var udp = ip == null ? null : ip.Extract<PacketDotNet.UdpPacket>();
+            packet = new Packet();
+            if (udp != null)
+                packet.IpV4 = new IpV4Datagram
+                {
+                    Source = new IpV4Address(ip.SourceAddress.ToString()),
+                    Destination = new IpV4Address(ip.DestinationAddress.ToString()),
+                    Udp = new UdpDatagram { SourcePort = udp.SourcePort, DestinationPort = udp.DestinationPort, Payload = udp.PayloadData }
+                };
+            return PacketCommunicatorReceiveResult.Ok;
         }
 
         public void Dispose()
