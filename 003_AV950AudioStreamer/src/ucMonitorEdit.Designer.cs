@@ -247,6 +247,7 @@ namespace AV950AudioStreamer
             this.btnReturn.TabIndex = 1;
             this.btnReturn.Text = "btnReturn";
             this.btnReturn.UseVisualStyleBackColor = true;
+            this.btnReturn.Click += new System.EventHandler(this.btnReturn_Click);
             // 
             // lblHiddenMonitor
             // 

@@ -28,7 +28,7 @@ namespace AV950AudioStreamer
             {
                 // Text or hex is taken from the first command only, so all commands of a monitor
                 // are treated as one format.
-                if (monitorCmds[monitorCmds.Keys.ElementAt(0)].Format == SoIPCommand.CommandFormat.TEXT)
+                if (monitorCmds[monitorCmds.Keys.ElementAt(0)].Format == SoIPCommand.CommandFormat.Text)
                 {
                     this.rdoText.Checked = true;
                 }
@@ -89,8 +89,24 @@ namespace AV950AudioStreamer
             var moniCmd = Form1.gSoIPCommandSettings.GetSoIPCommandByMonitor(this.Monitor);
             if (moniCmd.ContainsKey("monitor_on"))
             {
-
+                var settings = Form1.gSoIPCommandSettings;
+                settings.UpdateCommandFormat(this.Monitor, this.rdoHex.Checked ? "hex" : "text");
+                settings.UpdateCommandValue(this.Monitor, "monitor_on", this.txtMonitorOn.Text);
+                settings.UpdateCommandValue(this.Monitor, "monitor_off", this.txtMonitorOff.Text);
+                settings.UpdateCommandValue(this.Monitor, "monitor_stat", this.txtMonitorStat.Text, this.txtMonitorStatOn.Text, this.txtMonitorStatOff.Text);
+                settings.UpdateCommandValue(this.Monitor, "monitor_inp", this.txtDefaultSource.Text);
+                settings.UpdateCommandValue(this.Monitor, "EnterCode", ((this.chkTrailing.GetItemChecked(0) ? "0d " : "") + (this.chkTrailing.GetItemChecked(1) ? "0a" : "")).Trim());
+                settings.UpdateMonitorName(this.Monitor, this.txtMonitor.Text);
+                settings.UpdateToFile();
+                // Reloaded so the caches and this editor show what was saved.
+                Form1.gSoIPCommandSettings = new SoIPCommandSettings(Form1.SETTINGS_FILE);
+                LoadMonitor(this.txtMonitor.Text);
             }
+        }
+
+        private void btnReturn_Click(object sender, EventArgs e)
+        {
+            this.Hide();
         }
     }
 

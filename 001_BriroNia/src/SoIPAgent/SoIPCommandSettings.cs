@@ -11,7 +11,7 @@ namespace BriroNia.SoIPAgent
     /// <summary>
     /// Loads the settings XML once and caches commands and receiver IPs per monitor. The cached
     /// commands are copies of their elements, so later edits to the document do not change them.
-    /// Only SetEnabled and DeleteMonitor write the file.
+    /// Only SetEnabled, DeleteMonitor and UpdateToFile write the file.
     /// </summary>
     public class SoIPCommandSettings
     {    
@@ -157,7 +157,7 @@ namespace BriroNia.SoIPAgent
         }
 
         //update to settings file
-        private void UpdateToFile()
+        public void UpdateToFile()
         {
             // Overwrites the whole settings file with the current document as UTF-8.
             using (XmlTextWriter writer = new XmlTextWriter(PathToSettings, Encoding.UTF8))
@@ -237,6 +237,7 @@ namespace BriroNia.SoIPAgent
                     }
                 }
 
+                if (enter_code_element != null) soip["EnterCode"] = new SoIPCommand(enter_code_element);
                 dictMonitorSoIPCommands.Add(monitor, soip);
                 
                 List<string> iplist = doc.Descendants("Monitor").Where(a => a.Attribute("name").Value == monitor).Select(a => a.Element("IPList")).FirstOrDefault().Elements("IP").Select(o => o.Value).ToList();
