@@ -68,7 +68,7 @@ namespace AV950AudioStreamer
         /// </summary>
         private void AppendMessage(string msg)
         {
-            string sAll = msg + this.textBox2.Text;
+            string sAll = msg + "\r\n" + this.textBox2.Text;
             string[] aText = sAll.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < aText.Length; i++)
