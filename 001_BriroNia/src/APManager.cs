@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
 
 namespace BriroNia
 {
@@ -11,8 +10,6 @@ namespace BriroNia
         public const int SNAPSHOT_PORT = 7777;
 
         public delegate void ResponseHandler(PacketInfo packet);
-
-        static UdpClient udpSnapshot = new UdpClient();
 
         /// <summary>
         /// Asks the TX for count frames, one every second seconds; count 0 asks it to stop.
@@ -27,7 +24,7 @@ namespace BriroNia
             bs[offset++] = 0x02;
             bs[offset++] = (byte)second;
             bs[offset++] = (byte)count;
-            udpSnapshot.Send(bs, offset, new IPEndPoint(tx.ipa_ip, SNAPSHOT_PORT));
+            NetUtil.UdpQuery.Send(bs, offset, new IPEndPoint(tx.ipa_ip, SNAPSHOT_PORT));
         }
 
         public static void SendSnapshot(AVInfo tx, int second, int count)
