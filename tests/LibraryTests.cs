@@ -49,22 +49,23 @@ namespace Tests
         public void Logs_DailyFilesAndExceptionPath()
         {
             string logDir = Path.Combine(SoIPSettingsTests.Base, "log");
+            if (Directory.Exists(logDir)) Directory.Delete(logDir, true);
             string marker = Guid.NewGuid().ToString("N");
+            string other = Path.Combine(Path.GetTempPath(), marker);
+            Directory.CreateDirectory(other);
+            string notADir = Path.Combine(other, "file");
+            File.WriteAllText(notADir, "");
+            Logger.ToLog(notADir, "bad", marker);
+            Assert.Contains(notADir, File.ReadAllText(Path.Combine(logDir, Today("exception_"))));
+
             Logger.ToLog(marker);
             Assert.Contains(marker, File.ReadAllText(Path.Combine(logDir, Today(""))));
 
-            string other = Path.Combine(Path.GetTempPath(), marker);
-            Directory.CreateDirectory(other);
             Logger.ToLog(other, "net", marker);
             Assert.Contains(marker, File.ReadAllText(Path.Combine(other, "log", Today("net_"))));
 
             SoIPLogger.ToLog(marker);
             Assert.Contains(marker, File.ReadAllText(Path.Combine(SoIPLogger.LogPath, "log", Today("soip_"))));
-
-            string notADir = Path.Combine(other, "file");
-            File.WriteAllText(notADir, "");
-            Logger.ToLog(notADir, "bad", marker);
-            Assert.Contains(notADir, File.ReadAllText(Path.Combine(logDir, Today("exception_"))));
             Directory.Delete(other, true);
         }
 

@@ -92,6 +92,10 @@ namespace BriroNia
         static void ToExceptionLog(string msg)
         {
             string logPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
+            if (!Directory.Exists(logPath))
+            {
+                Directory.CreateDirectory(logPath);
+            }
             DateTime n = DateTime.Now;
             logPath = Path.Combine(logPath, String.Format("exception_{0:d4}{1:d2}{2:d2}.log", n.Year, n.Month, n.Day));
             using (var sw = new StreamWriter(logPath, true, Encoding.UTF8))
