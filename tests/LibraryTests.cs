@@ -130,14 +130,16 @@ namespace Tests
             icon.UCMouseDown += (s, e) => senders.Add(s);
             icon.UCClick += (s, e) => senders.Add(s);
             icon.UCMouseUp += (s, e) => senders.Add(s);
+            icon.UCMouseHover += (s, e) => senders.Add(s);
             icon.btnIcon.PerformClick();
             Assert.True(icon.IsChecked);
             Raise(Child<Label>(icon, "label1"), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 3, 4, 0));
-            Assert.Equal(new object[] { icon, icon, icon }, senders);
+            Raise(icon.btnIcon, "OnMouseHover", EventArgs.Empty);
+            Assert.Equal(new object[] { icon, icon, icon, icon }, senders);
 
             icon.CheckboxEnabled = false;
             icon.btnIcon.PerformClick();
-            Assert.Equal(3, senders.Count);
+            Assert.Equal(4, senders.Count);
 
             icon.SetSize(80, 61);
             Assert.Equal(95, icon.Width);

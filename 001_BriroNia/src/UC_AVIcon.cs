@@ -188,7 +188,10 @@ namespace BriroNia
         }
         private void UC_MouseHover(object sender, EventArgs e)
         {
-
+            if (UCMouseHover != null)
+            {
+                UCMouseHover(this, e);
+            }
         }
         private void UC_MouseDown(object sender, MouseEventArgs e)
         {
