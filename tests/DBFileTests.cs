@@ -37,7 +37,7 @@ namespace Tests
             Assert.Equal(6, dbf.GetMaxId());
 
             FObject.UpdateData(FDepartment.TABLE_NAME, "5\tHelp desk", 5);
-            Assert.Equal("5\tHelp desk", dbf.SelectById(5).TrimEnd());
+            Assert.Equal("5\tHelp desk", dbf.SelectById(5));
             Assert.Equal(2, dbf.SelectAll().Count);
             Assert.Equal(2, FObject.GetAllData(FDepartment.TABLE_NAME).Rows.Count);
             Assert.Equal("Help desk", FObject.GetDataByKey(FDepartment.TABLE_NAME, "id", "5")["name"]);
@@ -95,9 +95,11 @@ namespace Tests
 
             var mode = new FMode();
             mode[FMode.COL_IND_MODE_NAME] = "night";
+            mode[FMode.COL_IND_STATUS] = "idle";
             mode.Add();
             Assert.Equal("night", FMode.GetModeById("1")[FMode.COL_IND_MODE_NAME]);
             Assert.Equal("night", FMode.GetModeDataById("1", FMode.COL_IND_MODE_NAME));
+            Assert.Equal("idle", FMode.GetModeDataById("1", FMode.COL_IND_STATUS));
             Assert.Equal(string.Empty, FMode.GetModeDataById("1", FMode.NUM_COLS));
 
             var period = new FClassPeriod { Name = "first", STime = "08:00", ETime = "08:45" };
@@ -138,6 +140,7 @@ namespace Tests
             Assert.Equal("127.0.0.2", FDevice.GetDeviceByMAC("00:20:FE:00:00:01")[FDevice.COL_IND_IP]);
             Assert.Null(FDevice.GetDeviceByIP("127.0.0.9"));
             Assert.Equal("00:20:FE:00:00:01", FDevice.GetDeviceDataById("1", FDevice.COL_IND_MAC));
+            Assert.Equal("tx1", FDevice.GetDeviceDataById("1", FDevice.COL_IND_NAME));
 
             FDevice.AddToAllDevice(Device("1", "127.0.0.5", "00:20:FE:00:00:04", "tx2"));
             Assert.Equal("4", FDevice.GetAllDevMaxSeq());

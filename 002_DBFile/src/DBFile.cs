@@ -156,7 +156,7 @@ namespace DBFile
             if (File.Exists(fn))
             {
                 StreamReader sr = new StreamReader(fn, System.Text.Encoding.UTF8);
-                ret_data = sr.ReadToEnd();
+                ret_data = sr.ReadToEnd().TrimEnd('\r', '\n');
                 sr.Close();
             }
             dbfile_lock.ReleaseMutex();
