@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 
 namespace DBFile
 {
@@ -95,7 +96,10 @@ namespace DBFile
             }
             set
             {
-                password = value;
+                // Only a salted PBKDF2 hash ("salt$hash", base64) is kept and written to the table file.
+                byte[] salt = new byte[16];
+                using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(salt);
+                password = Convert.ToBase64String(salt) + "$" + Convert.ToBase64String(DerivePassword(value, salt));
             }
         }
         public string Role
@@ -178,7 +182,7 @@ namespace DBFile
             DataTable dt = FObject.GetAllData(FAccount.TABLE_NAME);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                if (dt.Rows[i][1].ToString().Equals(username) && dt.Rows[i][2].ToString().Equals(password))
+                if (dt.Rows[i][1].ToString().Equals(username) && PasswordMatches(password, dt.Rows[i][2].ToString()))
                 {
                     fa = new FAccount(dt.Rows[i]);
                     return 1;
@@ -186,6 +190,32 @@ namespace DBFile
             }
             fa = null;
             return 0;
+        }
+
+        static byte[] DerivePassword(string password, byte[] salt)
+        {
+            using (var kdf = new Rfc2898DeriveBytes(password, salt, 100000, HashAlgorithmName.SHA256))
+            {
+                return kdf.GetBytes(32);
+            }
+        }
+
+        static bool PasswordMatches(string password, string stored)
+        {
+            string[] parts = stored.Split('$');
+            if (parts.Length != 2) return false;
+            try
+            {
+                byte[] expected = Convert.FromBase64String(parts[1]);
+                byte[] actual = DerivePassword(password, Convert.FromBase64String(parts[0]));
+                int diff = expected.Length ^ actual.Length;
+                for (int i = 0; i < expected.Length && i < actual.Length; i++) diff |= expected[i] ^ actual[i];
+                return diff == 0;
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
         }
     }
 }
