@@ -72,50 +72,71 @@ namespace DBFile
         public static void AddToAllDevice(FDevice fd)
         {
             lock_alldev.WaitOne();
-            max_seq_no = string.Format("{0}", Convert.ToInt32(max_seq_no) + 1);
+            try
+            {
+                // Not loaded yet: the next lookup reads the device table from the files.
+                if (AllDevices == null) return;
+                max_seq_no = string.Format("{0}", Convert.ToInt32(max_seq_no) + 1);
 
-            DataRow dr = AllDevices.NewRow();
+                DataRow dr = AllDevices.NewRow();
 
-            dr[0] = max_seq_no;
-            dr[1] = fd[FDevice.COL_IND_DEVICE_TYPE];
-            dr[2] = fd[FDevice.COL_IND_IP];
-            dr[3] = fd[FDevice.COL_IND_MAC];
-            dr[4] = fd[FDevice.COL_IND_NAME];
+                dr[0] = max_seq_no;
+                dr[1] = fd[FDevice.COL_IND_DEVICE_TYPE];
+                dr[2] = fd[FDevice.COL_IND_IP];
+                dr[3] = fd[FDevice.COL_IND_MAC];
+                dr[4] = fd[FDevice.COL_IND_NAME];
 
-            AllDevices.Rows.Add(dr);
-            lock_alldev.ReleaseMutex();
+                AllDevices.Rows.Add(dr);
+            }
+            finally
+            {
+                lock_alldev.ReleaseMutex();
+            }
         }
         public static void UpdateAllDevice(FDevice fd)
         {
             lock_alldev.WaitOne();
-            foreach (DataRow dr in AllDevices.Rows)
+            try
             {
-                if (dr[0].ToString().Equals(fd[0].ToString()))
+                if (AllDevices == null) return;
+                foreach (DataRow dr in AllDevices.Rows)
                 {
-                    dr[1] = fd[COL_IND_DEVICE_TYPE];
-                    dr[2] = fd[COL_IND_IP];
-                    dr[3] = fd[COL_IND_MAC];
-                    dr[4] = fd[COL_IND_NAME];
-                    break;
+                    if (dr[0].ToString().Equals(fd[0].ToString()))
+                    {
+                        dr[1] = fd[COL_IND_DEVICE_TYPE];
+                        dr[2] = fd[COL_IND_IP];
+                        dr[3] = fd[COL_IND_MAC];
+                        dr[4] = fd[COL_IND_NAME];
+                        break;
+                    }
                 }
             }
-            lock_alldev.ReleaseMutex();
+            finally
+            {
+                lock_alldev.ReleaseMutex();
+            }
         }
         public static DataTable GetDeviceListByTypeId(string type_id)
         {
             lock_alldev.WaitOne();
-            if (AllDevices == null)
+            DataTable dt;
+            try
             {
-                AllDevices = FObject.GetAllData(TABLE_NAME);
-                SetAllDevMaxSeq();
+                if (AllDevices == null)
+                {
+                    AllDevices = FObject.GetAllData(TABLE_NAME);
+                    SetAllDevMaxSeq();
+                }
+                if (AllDevices == null)
+                {
+                    return null;
+                }
+                dt = AllDevices.Copy();
             }
-            if (AllDevices == null)
+            finally
             {
                 lock_alldev.ReleaseMutex();
-                return null;
             }
-            DataTable dt = AllDevices.Copy();
-            lock_alldev.ReleaseMutex();
             for (int k = dt.Rows.Count - 1; k >= 0; k--)
             {
                 DataRow dr = dt.Rows[k];
@@ -135,18 +156,24 @@ namespace DBFile
         public static FDevice GetDeviceByIP(string ip)
         {
             lock_alldev.WaitOne();
-            if (AllDevices == null)
+            DataTable dt;
+            try
             {
-                AllDevices = FObject.GetAllData(TABLE_NAME);
-                SetAllDevMaxSeq();
+                if (AllDevices == null)
+                {
+                    AllDevices = FObject.GetAllData(TABLE_NAME);
+                    SetAllDevMaxSeq();
+                }
+                if (AllDevices == null)
+                {
+                    return null;
+                }
+                dt = AllDevices.Copy();
             }
-            if (AllDevices == null)
+            finally
             {
                 lock_alldev.ReleaseMutex();
-                return null;
             }
-            DataTable dt = AllDevices.Copy();
-            lock_alldev.ReleaseMutex();
             for (int k = 0; k < dt.Rows.Count; k++)
             {
                 if (dt.Rows[k][FDevice.COL_IND_IP].ToString().Equals(ip))
@@ -159,18 +186,24 @@ namespace DBFile
         public static FDevice GetDeviceByMAC(string mac)
         {
             lock_alldev.WaitOne();
-            if (AllDevices == null)
+            DataTable dt;
+            try
             {
-                AllDevices = FObject.GetAllData(TABLE_NAME);
-                SetAllDevMaxSeq();
+                if (AllDevices == null)
+                {
+                    AllDevices = FObject.GetAllData(TABLE_NAME);
+                    SetAllDevMaxSeq();
+                }
+                if (AllDevices == null)
+                {
+                    return null;
+                }
+                dt = AllDevices.Copy();
             }
-            if (AllDevices == null)
+            finally
             {
                 lock_alldev.ReleaseMutex();
-                return null;
             }
-            DataTable dt = AllDevices.Copy();
-            lock_alldev.ReleaseMutex();
             for (int k = 0; k < dt.Rows.Count; k++)
             {
                 if (dt.Rows[k][FDevice.COL_IND_MAC].ToString().Equals(mac))
