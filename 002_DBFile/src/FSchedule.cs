@@ -101,7 +101,7 @@ namespace DBFile
                 executed = !dr[COL_IND_EXECUTED].ToString().Equals("Y");
                 date_comp = !dr[COL_IND_EXECUTE_DATE].ToString().Equals(current_date);
                 string cycle = dr[COL_IND_CYCLE].ToString();
-                is_daily_or_weekly = (cycle.Equals("daily") || cycle.Equals("weekly"));
+                is_daily_or_weekly = (cycle.Equals("D") || cycle.Equals("W"));
                 if (dr[COL_IND_CYCLE_PARAM_2].ToString().Equals("disabled"))
                 {
                     dr.Delete();
