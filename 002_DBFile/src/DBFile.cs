@@ -66,10 +66,11 @@ namespace DBFile
             {
                 for (int i = 0; i < files.Length; i++)
                 {
-                    StreamReader sr = new StreamReader(files[i], System.Text.Encoding.UTF8);
-                    string line = sr.ReadToEnd();
-                    sr.Close();
-                    al.Add(line);
+                    using (StreamReader sr = new StreamReader(files[i], System.Text.Encoding.UTF8))
+                    {
+                        string line = sr.ReadToEnd();
+                        al.Add(line);
+                    }
                 }
             }
             catch (Exception)
@@ -109,11 +110,18 @@ namespace DBFile
         private int AddnewOrUpdate(string data,string id)
         {
             dbfile_lock.WaitOne();
-            string fn = Path.Combine(DB_Dir, _tablename + "_" + id + ".txt");
-            StreamWriter sw = new StreamWriter(fn, false, System.Text.Encoding.UTF8);
-            sw.WriteLine(data);
-            sw.Close();
-            dbfile_lock.ReleaseMutex();
+            try
+            {
+                string fn = Path.Combine(DB_Dir, _tablename + "_" + id + ".txt");
+                using (StreamWriter sw = new StreamWriter(fn, false, System.Text.Encoding.UTF8))
+                {
+                    sw.WriteLine(data);
+                }
+            }
+            finally
+            {
+                dbfile_lock.ReleaseMutex();
+            }
             return 1;
         }
         public int Addnew(string data,int new_id)
@@ -128,8 +136,17 @@ namespace DBFile
         }
         public int Addnew(string data)
         {
-            int max_id = GetMaxId() + 1;
-            return Addnew(data, max_id);
+            // GetMaxId already gives the next free id; the lock keeps two adders off the same id.
+            dbfile_lock.WaitOne();
+            try
+            {
+                int max_id = GetMaxId();
+                return Addnew(data, max_id);
+            }
+            finally
+            {
+                dbfile_lock.ReleaseMutex();
+            }
         }
         public int Update(string data, int id)
         {
@@ -153,13 +170,20 @@ namespace DBFile
             dbfile_lock.WaitOne();
             string fn = Path.Combine(DB_Dir, _tablename + "_" + id + ".txt");
             string ret_data = string.Empty;
-            if (File.Exists(fn))
+            try
             {
-                StreamReader sr = new StreamReader(fn, System.Text.Encoding.UTF8);
-                ret_data = sr.ReadToEnd().TrimEnd('\r', '\n');
-                sr.Close();
+                if (File.Exists(fn))
+                {
+                    using (StreamReader sr = new StreamReader(fn, System.Text.Encoding.UTF8))
+                    {
+                        ret_data = sr.ReadToEnd().TrimEnd('\r', '\n');
+                    }
+                }
             }
-            dbfile_lock.ReleaseMutex();
+            finally
+            {
+                dbfile_lock.ReleaseMutex();
+            }
             return ret_data;
         }
     }
