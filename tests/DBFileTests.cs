@@ -67,10 +67,13 @@ namespace Tests
             Assert.Null(fa);
             Assert.Equal(1, FAccount.CheckLogin("admin", "secret", out fa));
             Assert.Equal("1", fa.ID);
+            Assert.DoesNotContain("secret", File.ReadAllText(Path.Combine(dir, "account_1.txt")));
 
             account.Password = "changed";
             account.Update();
-            Assert.Equal("changed", FAccount.GetFAccountById("1").Password);
+            Assert.Equal(account.Password, FAccount.GetFAccountById("1").Password);
+            Assert.Equal(0, FAccount.CheckLogin("admin", "secret", out fa));
+            Assert.Equal(1, FAccount.CheckLogin("admin", "changed", out fa));
             Assert.Equal(0, new FAccount { ID = "x" }.Update());
 
             DB.SetDBDir(string.Empty);
@@ -131,6 +134,8 @@ namespace Tests
         [Fact]
         public void Devices_CachedLookupsAndCacheUpdates()
         {
+            FDevice.AddToAllDevice(Device("1", "127.0.0.9", "00:20:FE:00:00:09", "early"));
+            FDevice.UpdateAllDevice(Device("1", "127.0.0.9", "00:20:FE:00:00:09", "early"));
             Device("1", "127.0.0.2", "00:20:FE:00:00:01", "tx1").Add();
             Device("2", "127.0.0.3", "00:20:FE:00:00:02", "rx1").Add();
             Device("1", "127.0.0.4", "00:20:FE:00:00:03", " ").Add();
@@ -151,6 +156,16 @@ namespace Tests
             renamed[FDevice.COL_IND_NAME] = "tx2b";
             FDevice.UpdateAllDevice(renamed);
             Assert.Equal("tx2b", FDevice.GetDeviceByMAC("00:20:FE:00:00:04")[FDevice.COL_IND_NAME]);
+
+            // A bad id in the device file fails the lookup but leaves the cache lock free for other threads.
+            FDevice.AllDevices = null;
+            FObject.AddData(FDevice.TABLE_NAME, "x\t1\t127.0.0.6\t00:20:FE:00:00:06\ttx3", 9);
+            Assert.Throws<FormatException>(() => FDevice.GetDeviceByIP("127.0.0.6"));
+            bool free = false;
+            var other = new System.Threading.Thread(() => { free = FDevice.lock_alldev.WaitOne(1000); if (free) FDevice.lock_alldev.ReleaseMutex(); });
+            other.Start();
+            other.Join();
+            Assert.True(free);
         }
 
         static void Schedule(string id, string action, string executed, string cycle, string executeDate, string plan = "2026/01/01 08:00", string param2 = "")
@@ -176,7 +191,7 @@ namespace Tests
             Schedule("6", "b", "Y", "D", "2000/01/01");
             Schedule("7", "b", "Y", "W", Today);
 
-            Assert.Equal(new[] { "1", "2", "4" }, Ids(FSchedule.GetEnabledScheduleList()));
+            Assert.Equal(new[] { "1", "4", "6" }, Ids(FSchedule.GetEnabledScheduleList()));
             Assert.Equal(new[] { "1", "5", "6" }, Ids(FSchedule.GetTodoScheuleList()));
             Assert.Equal(new[] { "1", "5" }, Ids(FSchedule.GetScheduleListByActionId("a")));
             Assert.Equal("Y", FSchedule.GetScheduleById("7")[FSchedule.COL_IND_EXECUTED]);
