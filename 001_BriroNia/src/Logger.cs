@@ -12,27 +12,33 @@ namespace BriroNia
         static Mutex log_lock = new Mutex();
         /// <summary>
         /// Writes one line to a per-day file such as log/20240105.log under the app directory; an
-        /// exception here skips ReleaseMutex.
+        /// exception here still releases the mutex.
         /// </summary>
         public static void ToLog(string msg)
         {
             log_lock.WaitOne();
-            string logPath = AppDomain.CurrentDomain.BaseDirectory;
-            DateTime n = DateTime.Now;
-            string fileName = String.Format("{0:d4}{1:d2}{2:d2}.log", n.Year, n.Month, n.Day);
-            var dirPath = Path.Combine(logPath, "log");
-            if (!Directory.Exists(dirPath))
+            try
             {
-                Directory.CreateDirectory(dirPath);
+                string logPath = AppDomain.CurrentDomain.BaseDirectory;
+                DateTime n = DateTime.Now;
+                string fileName = String.Format("{0:d4}{1:d2}{2:d2}.log", n.Year, n.Month, n.Day);
+                var dirPath = Path.Combine(logPath, "log");
+                if (!Directory.Exists(dirPath))
+                {
+                    Directory.CreateDirectory(dirPath);
+                }
+                fileName = Path.Combine(dirPath, fileName);
+                using (var sw = new StreamWriter(fileName, true, Encoding.UTF8))
+                {
+                    // Milliseconds are written without padding, so 5 ms appears as ".5" and not
+                    // ".005".
+                    sw.WriteLine(String.Format("{0:d2}:{1:d2}:{2:d2}.{3:d} {4}", n.Hour, n.Minute, n.Second, n.Millisecond, msg));
+                }
             }
-            fileName = Path.Combine(dirPath, fileName);
-            using (var sw = new StreamWriter(fileName, true, Encoding.UTF8))
+            finally
             {
-                // Milliseconds are written without padding, so 5 ms appears as ".5" and not
-                // ".005".
-                sw.WriteLine(String.Format("{0:d2}:{1:d2}:{2:d2}.{3:d} {4}", n.Hour, n.Minute, n.Second, n.Millisecond, msg));
+                log_lock.ReleaseMutex();
             }
-            log_lock.ReleaseMutex();
         }
 
         /// <summary>
