@@ -71,7 +71,7 @@ namespace BriroNia
                     {
                         string retmsg = Encoding.Default.GetString(rets, 0, ret);
                         QueMsg retq = new QueMsg(retmsg);
-                        msg.RetQue.Enqueue(retq);
+                        lock (msg.RetQue) msg.RetQue.Enqueue(retq);
                     }
 
                 } catch(Exception e){

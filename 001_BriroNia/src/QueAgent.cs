@@ -37,7 +37,8 @@ namespace BriroNia
                 if (++i > 3) return null;
             }
 
-            QueMsg retmsg = RetQue.Dequeue();
+            QueMsg retmsg;
+            lock (RetQue) retmsg = RetQue.Dequeue();
 
             if (retmsg == null) return string.Empty;
 
@@ -48,8 +49,7 @@ namespace BriroNia
     public class QueAgent
     {
         /// <summary>
-        /// Shared between the sender thread and IPCClient.Go with no locking around Enqueue or
-        /// Dequeue.
+        /// Shared between the sender thread and IPCClient.Go; every use locks it.
         /// </summary>
         static Queue<QueMsg> _Que1 = new Queue<QueMsg>();
 
@@ -57,21 +57,27 @@ namespace BriroNia
         {
             // Holds at most four pending messages; once more than three are waiting, they are all
             // dropped before the new one is added.
-            if (_Que1.Count > 3)
+            lock (_Que1)
             {
-                Logger.ToLog("Que count > 3");
-                _Que1.Clear();
+                if (_Que1.Count > 3)
+                {
+                    Logger.ToLog("Que count > 3");
+                    _Que1.Clear();
+                }
+                _Que1.Enqueue(qmsg);
             }
-            _Que1.Enqueue(qmsg);
         }
 
         public static QueMsg FetchQueMsg()
         {
-            if (_Que1.Count > 0)
+            lock (_Que1)
             {
-                return _Que1.Dequeue();
+                if (_Que1.Count > 0)
+                {
+                    return _Que1.Dequeue();
+                }
+                return null;
             }
-            return null;
         }
 
     }
