@@ -13,7 +13,7 @@ namespace BriroNia
     /// <summary>
     /// TcpClient subclass that owns one link to a device on TCP port 6752. A background thread
     /// sends queued messages at least 2 seconds apart and reads the replies according to the last
-    /// status command that was queued.
+    /// status command that was sent.
     /// </summary>
     public class SoIPConnection : TcpClient
     {
@@ -244,6 +244,8 @@ namespace BriroNia
                     if (Client.Poll(1000000, SelectMode.SelectRead))
                     {
                         int len = Client.Receive(buf);
+                        // Readable with no bytes: the device closed the link.
+                        if (len == 0) throw new SocketException((int)SocketError.ConnectionReset);
                         string str = Encoding.Default.GetString(buf);
                         if (target_ip == DEBUG_TARGET_IP) Logger.ToLog(String.Format("response: ip={0} resp={1}({2})", target_ip, str, BitConverter.ToString(buf, 0, len)));
 
@@ -270,8 +272,8 @@ namespace BriroNia
                             }
                         }
 
-                        // LastSentCmd is set when a message is queued, not when it is sent. A
-                        // reply is therefore parsed by the most recently queued status command.
+                        // LastSentCmd is set when a message is sent, so a reply is parsed by the
+                        // status command that asked for it.
                         if (LastSentCmd == "monitor_stat")
                         {
                             // The per-instance ON filter has priority. The shared table is used
@@ -317,7 +319,8 @@ namespace BriroNia
                     if (qMsg.Count > 0)
                     {
                         // At most one message is sent per loop pass.
-                        MsgStruct _msg = qMsg.Dequeue();
+                        MsgStruct _msg;
+                        lock (qMsg) _msg = qMsg.Dequeue();
 
                         // The elapsed time is truncated to whole seconds. At 0.5 s it sleeps 2000
                         // ms; at 1.7 s it sleeps 1000 ms, giving a 2.7 s gap.
@@ -327,6 +330,7 @@ namespace BriroNia
                             Thread.Sleep(1000 * (2 - pass_seconds));
                         }
                         last_command = _msg.cmd;
+                        if (last_command == "monitor_get_inp" || last_command == "monitor_stat") LastSentCmd = last_command;
 
                         if (target_ip == DEBUG_TARGET_IP) Logger.ToLog(String.Format("request: ip={0} cmd={1}({2})", target_ip, last_command, BitConverter.ToString(_msg.bs_msg)));
 
@@ -347,7 +351,7 @@ namespace BriroNia
                     // Any exception ends the thread for good. Setting _to_terminate also stops
                     // Start from launching another thread.
                     _connection_alive = false;
-                    GetStream().Close();
+                    if (Connected) GetStream().Close();
                     Close();
                     ToLog(target_ip + ":" + e.ToString());
                     _to_terminate = true;
@@ -436,8 +440,8 @@ namespace BriroNia
             return true;
         }
         /// <summary>
-        /// Written by SendMessage only for "monitor_stat" and "monitor_get_inp"; other commands
-        /// leave it unchanged.
+        /// Written when "monitor_stat" or "monitor_get_inp" is sent; other commands leave it
+        /// unchanged.
         /// </summary>
         public string LastSentCmd { get; set; }
 
@@ -459,11 +463,10 @@ namespace BriroNia
         /// <param name="cmd"></param>
         public void SendMessage(byte[] bs, string cmd = "")
         {
-            if (cmd == "monitor_get_inp" || cmd == "monitor_stat") LastSentCmd = cmd;
             MsgStruct _msg;
             _msg.cmd = cmd;
             _msg.bs_msg = bs;
-            qMsg.Enqueue(_msg);
+            lock (qMsg) qMsg.Enqueue(_msg);
         }
 
         #endregion
