@@ -52,13 +52,14 @@ namespace BriroNia
             }
             else success = false;
             string mac_s = mac;
-            // PhysicalAddress.Parse takes dash-separated text, so colons are converted; it throws
-            // rather than returning None on bad input.
-            if (mac.IndexOf(":")>0)
+            // PhysicalAddress.Parse takes dash-separated text, so colons are converted; bad input
+            // throws, and counts as a failed parse.
+            if (mac != null && mac.IndexOf(":")>0)
             {
                 mac_s = mac.Replace(":", "-");
             }
-            PhysicalAddress ma = PhysicalAddress.Parse(mac_s);
+            PhysicalAddress ma = PhysicalAddress.None;
+            try { ma = PhysicalAddress.Parse(mac_s); } catch (FormatException) { }
             if (ma.Equals(PhysicalAddress.None))
             {
                 success = false;
@@ -69,7 +70,7 @@ namespace BriroNia
                     // The stored text form always uses colons, as MacAddress expects.
                     mac = mac_s.Replace("-", ":");
                 } else{
-                    mac = mac_s;
+                    mac = BitConverter.ToString(ma.GetAddressBytes()).Replace("-", ":");
                 }
                 s_mac = mac;
                 ma_mac = new MacAddress(mac);
