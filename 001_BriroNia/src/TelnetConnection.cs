@@ -30,7 +30,7 @@ namespace BriroNia
 
         public void Close()
         {
-            if (tcpSocket.Connected) tcpSocket.Close();
+            if (tcpSocket != null) tcpSocket.Close();
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace BriroNia
 
         public void Write(string cmd)
         {
-            if (!tcpSocket.Connected) return;
+            if (tcpSocket == null || !tcpSocket.Connected) return;
             byte[] buf = System.Text.ASCIIEncoding.ASCII.GetBytes(cmd.Replace("\0xFF", "\0xFF\0xFF"));
             tcpSocket.GetStream().Write(buf, 0, buf.Length);
         }
@@ -122,7 +122,7 @@ namespace BriroNia
         {
             get
             {
-                return tcpSocket.Connected;
+                return tcpSocket != null && tcpSocket.Connected;
             }
         }
 
