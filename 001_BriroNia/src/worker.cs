@@ -182,7 +182,7 @@ namespace BriroNia
 
         public static void EnqueTx(NetInfo txNetInfo)
         {
-            qTxNetInfo.Enqueue(txNetInfo);
+            lock (qTxNetInfo) qTxNetInfo.Enqueue(txNetInfo);
         }
         
         public static void Stop()
@@ -208,7 +208,8 @@ namespace BriroNia
                 {
                     if (qTxNetInfo.Count > 0)
                     {
-                        var netInfo = qTxNetInfo.Dequeue();
+                        NetInfo netInfo;
+                        lock (qTxNetInfo) netInfo = qTxNetInfo.Dequeue();
                         if (String.IsNullOrEmpty(netInfo.s_mac))
                         {
                             continue;
