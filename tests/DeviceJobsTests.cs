@@ -80,7 +80,11 @@ namespace Tests
             Assert.Equal("# ", conn.Read());
             conn.Close();
 
-            Assert.Equal(string.Empty, new TelnetConnection(string.Empty, 23).Login("root", "secret", 100));
+            var none = new TelnetConnection(string.Empty, 23);
+            Assert.Equal(string.Empty, none.Login("root", "secret", 100));
+            Assert.False(none.IsConnected);
+            none.Write("uname");
+            none.Close();
         }
 
         [Fact]
@@ -105,6 +109,8 @@ namespace Tests
                 c.SendMessage(settings.GetCommand(ip, "monitor_on"));
                 c.SendMessage(settings.GetCommand(ip, "monitor_stat"), "monitor_stat");
             }
+            // Queued right behind the status query: the status reply is still read as status.
+            text.SendMessage("INP?\r", "monitor_get_inp");
             WaitUntil(() => text.IsMonitorOnOff == SoIPConnection.MonitorOnOff.ON && hex.IsMonitorOnOff == SoIPConnection.MonitorOnOff.ON);
             Assert.True(text.ConnectionAlive);
             WaitForLine(devices.Hex, "monitor 127.0.0.1: PWR ON");
@@ -139,6 +145,24 @@ namespace Tests
             Thread.Sleep(3000);
             lock (devices.Text.Lines) Assert.Equal(1, devices.Text.Lines.Count(l => l == "monitor 127.0.0.1: PWR ON"));
             hex.ToTerminate = true;
+        }
+
+        [Fact]
+        public void SoIP_LinkClosedByTheDeviceEndsTheConnection()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Parse("127.0.0.4"), 6752);
+            listener.Start();
+            try
+            {
+                var c = new SoIPConnection("127.0.0.1", "127.0.0.4");
+                c.Start();
+                listener.AcceptTcpClient().Close();
+                WaitUntil(() => !c.ConnectionAlive && c.ToTerminate, 10);
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]

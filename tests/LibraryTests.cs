@@ -66,6 +66,20 @@ namespace Tests
 
             SoIPLogger.ToLog(marker);
             Assert.Contains(marker, File.ReadAllText(Path.Combine(SoIPLogger.LogPath, "log", Today("soip_"))));
+
+            // A failed write leaves both loggers free for other threads.
+            string daily = Path.Combine(logDir, Today(""));
+            File.Delete(daily);
+            Directory.CreateDirectory(daily);
+            Assert.ThrowsAny<Exception>(() => Logger.ToLog(marker));
+            string soipBase = SoIPLogger.LogPath;
+            SoIPLogger.LogPath = notADir;
+            Assert.ThrowsAny<Exception>(() => SoIPLogger.ToLog(marker));
+            SoIPLogger.LogPath = soipBase;
+            Directory.Delete(daily);
+            var other_thread = new Thread(() => { Logger.ToLog(marker + "2"); SoIPLogger.ToLog(marker + "2"); });
+            other_thread.Start();
+            Assert.True(other_thread.Join(5000));
             Directory.Delete(other, true);
         }
 
@@ -90,9 +104,16 @@ namespace Tests
             Assert.Equal("00:20:FE:00:00:01", dashed.mac);
             Assert.Equal(new byte[] { 0, 0x20, 0xFE, 0, 0, 1 }, dashed.bs_mac);
             Assert.Equal("00:20:FE:00:00:01", dashed.ma_mac.ToString());
+            Assert.Equal("00:20:FE:00:00:01", new NetInfo("127.0.0.2", "0020FE000001").mac);
             var badIp = new NetInfo("no-ip", "00:20:FE:00:00:01");
             Assert.Equal(string.Empty, badIp.ip);
             Assert.Equal(new byte[6], badIp.bs_mac);
+            foreach (string badMac in new[] { "not-a-mac", null })
+            {
+                var bad = new NetInfo("127.0.0.2", badMac);
+                Assert.Equal(string.Empty, bad.ip);
+                Assert.Equal(new byte[4], bad.bs_ip);
+            }
         }
 
         internal static void Raise(Control c, string method, EventArgs e)
