@@ -10,7 +10,7 @@ namespace AV950AudioStreamer
     public partial class Tail : Form
     {
         /// <summary>
-        /// Set to 1 by the reader task and cleared on close; read and written through Interlocked
+        /// Set to 1 by Start and cleared on close; read and written through Interlocked
         /// because two threads share it.
         /// </summary>
         long running = 0;
@@ -29,10 +29,10 @@ namespace AV950AudioStreamer
             string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
             file = System.IO.Path.Combine(file, this.textBox1.Text);
             if (System.IO.File.Exists(file) == false) return;
+            running = 1;
             Task t = Task.Factory.StartNew(() =>
             {
                 deleAppendMsg dele = new deleAppendMsg(AppendMessage);
-                running = 1;
                 using (var f = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 using (var stream = new StreamReader(f))
                 {
