@@ -107,10 +107,8 @@ namespace BriroNia
                 foreach (DeviceAddress addr in ((PacketDevice)allDevices[i]).Addresses)
                 {
                     Logger.ToLog("address=" + addr.Address.ToString());
-                    // The check is a substring match that requires a position above 0, so it
-                    // relies on the address text having a prefix before the IP; it can also match
-                    // a longer IP that contains this one.
-                    if (addr.Address.ToString().IndexOf(ip)>0)
+                    // The address text is a family name, a space and the IP, e.g. "Internet 127.0.0.1".
+                    if (addr.Address.ToString().EndsWith(" " + ip))
                     {
                         return allDevices[i];
                     }
