@@ -66,7 +66,7 @@ namespace BriroNia
             finally
             {
                 // Ensure that the lock is released.
-                System.Threading.Monitor.Exit(lockObject);
+                if (isLockTaken) System.Threading.Monitor.Exit(lockObject);
             }
         }
     }
@@ -114,7 +114,7 @@ namespace BriroNia
             String path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log", "bmp_" + this.Name);
             using (StreamWriter sw = new StreamWriter(path, false))
             {
-                sw.Write(this.tempBuff);
+                sw.BaseStream.Write(this.tempBuff.ToArray(), 0, this.tempBuff.Count);
             }
         }
     }
@@ -189,7 +189,7 @@ namespace BriroNia
         {
             System.Threading.Interlocked.Increment(ref ExecutionFlag);
             int waited = 0;
-            while (System.Threading.Interlocked.Read(ref ExecutionFlag) < 4)
+            while (System.Threading.Interlocked.Read(ref ExecutionFlag) < 3)
             {
                 System.Threading.Thread.Sleep(100);
                 if ((waited += 1) > 10) return;
@@ -242,7 +242,7 @@ namespace BriroNia
                 finally
                 {
                     // Ensure that the lock is released.
-                    System.Threading.Monitor.Exit(SnapShotQueue.lockObject);
+                    if (isLockTaken) System.Threading.Monitor.Exit(SnapShotQueue.lockObject);
                 }
                 return snapshot;
             }
