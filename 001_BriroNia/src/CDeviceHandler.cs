@@ -73,13 +73,19 @@ namespace BriroNia
 
         /// <summary>
         /// Serialises writes through the instance mutex; a throwing set, such as an unknown key,
-        /// skips ReleaseMutex.
+        /// still releases it.
         /// </summary>
         public void SetValue(string k, string v)
         {
             mx.WaitOne();
-            this[k] = v;
-            mx.ReleaseMutex();
+            try
+            {
+                this[k] = v;
+            }
+            finally
+            {
+                mx.ReleaseMutex();
+            }
         }
 
         public void SetValue(KeyValuePair<string,string> kv)
@@ -92,11 +98,17 @@ namespace BriroNia
             // The whole list is applied under one lock, so other SetValue callers never see a
             // half-applied batch.
             mx.WaitOne();
-            foreach (KeyValuePair<string, string> kv in list)
+            try
             {
-                this[kv.Key] = kv.Value;
+                foreach (KeyValuePair<string, string> kv in list)
+                {
+                    this[kv.Key] = kv.Value;
+                }
             }
-            mx.ReleaseMutex();
+            finally
+            {
+                mx.ReleaseMutex();
+            }
         }
     }
 }
