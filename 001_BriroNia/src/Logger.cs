@@ -43,19 +43,22 @@ namespace BriroNia
 
         /// <summary>
         /// Keys are logPath plus prefix, so each target file gets its own mutex; the dictionary
-        /// itself is unlocked.
+        /// itself is locked while it is read or filled.
         /// </summary>
         static private Mutex GetLock(string k)
         {
-            if (dictLogLock.ContainsKey(k))
+            lock (dictLogLock)
             {
-                return dictLogLock[k];
-            }
-            else
-            {
-                Mutex mu = new Mutex();
-                dictLogLock.Add(k, mu);
-                return dictLogLock[k];
+                if (dictLogLock.ContainsKey(k))
+                {
+                    return dictLogLock[k];
+                }
+                else
+                {
+                    Mutex mu = new Mutex();
+                    dictLogLock.Add(k, mu);
+                    return dictLogLock[k];
+                }
             }
         }
         static Dictionary<string, Mutex> dictLogLock = new Dictionary<string, Mutex>();
