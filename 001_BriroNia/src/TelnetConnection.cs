@@ -47,7 +47,7 @@ namespace BriroNia
             string s = Read();
             if (s == null || s.Equals(string.Empty)) return string.Empty;
             int loop = 0;
-            while (!s.TrimEnd().EndsWith(":"))
+            while (!(s ?? string.Empty).TrimEnd().EndsWith(":"))
             {
                 if (++loop > 5)
                 {
@@ -62,7 +62,7 @@ namespace BriroNia
             {
                 loop = 0;
                 s = Read();
-                while (!s.TrimEnd().EndsWith(":"))
+                while (!(s ?? string.Empty).TrimEnd().EndsWith(":"))
                 {
                     if (++loop > 5)
                     {
@@ -75,7 +75,7 @@ namespace BriroNia
 
             loop = 0;
             s = Read();
-            while (!s.TrimEnd().EndsWith("#"))
+            while (!(s ?? string.Empty).TrimEnd().EndsWith("#"))
             {
                 if (++loop > 5)
                 {
@@ -96,7 +96,7 @@ namespace BriroNia
         public void Write(string cmd)
         {
             if (tcpSocket == null || !tcpSocket.Connected) return;
-            byte[] buf = System.Text.ASCIIEncoding.ASCII.GetBytes(cmd.Replace("\0xFF", "\0xFF\0xFF"));
+            byte[] buf = System.Text.Encoding.GetEncoding(28591).GetBytes(cmd.Replace("\xFF", "\xFF\xFF"));
             tcpSocket.GetStream().Write(buf, 0, buf.Length);
         }
         /// <summary>
@@ -147,7 +147,7 @@ namespace BriroNia
                             {
                                 case (int)(char)0xFF:
                                     {
-                                        sb.Append(inputverb);
+                                        sb.Append((char)inputverb);
                                         break;
                                     }
                                 case (int)(char)0xFB:
