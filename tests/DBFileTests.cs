@@ -46,6 +46,14 @@ namespace Tests
             FObject.Delete(FDepartment.TABLE_NAME, 5);
             Assert.Equal(string.Empty, dbf.SelectById(5));
             Assert.Equal(2, dbf.GetMaxId());
+
+            // A failed write leaves the table lock free for other threads.
+            DB.SetDBDir(Path.Combine(dir, "missing"));
+            Assert.ThrowsAny<IOException>(() => FObject.AddData(FDepartment.TABLE_NAME, "2\tHR", 2));
+            DB.SetDBDir(dir);
+            var other = new System.Threading.Thread(() => dbf.SelectById(1)) { IsBackground = true };
+            other.Start();
+            Assert.True(other.Join(2000));
         }
 
         [Fact]
