@@ -22,11 +22,11 @@ namespace Tests
         }
     }
 
-    public class DeviceJobsTests : IClassFixture<Devices>
+    public class DeviceTests : IClassFixture<Devices>
     {
         readonly Devices devices;
 
-        public DeviceJobsTests(Devices devices)
+        public DeviceTests(Devices devices)
         {
             this.devices = devices;
         }
