@@ -156,7 +156,7 @@ namespace BriroNia
             // Bit 7 of byte 19 (offset 16 + 3) flags an access server; it is only checked for
             // transmitters.
             byte b = (byte)(rawData[idx + 3] & 0x80);
-            if (b == (byte)0x80) return true;
+            if (b == 0x80) return true;
             return false;
         }
 

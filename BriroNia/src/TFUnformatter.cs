@@ -25,7 +25,7 @@ namespace BriroNia
             // PID check
             // --------------
             i += TF6_signatureSize;
-            if ((buf[i] != (byte)0x63 || buf[i + 1] != 0x01) && (buf[i] != 0x60 || buf[i + 1] != 0x02))
+            if ((buf[i] != 0x63 || buf[i + 1] != 0x01) && (buf[i] != 0x60 || buf[i + 1] != 0x02))
             {
                 return false;
             }
@@ -54,19 +54,19 @@ namespace BriroNia
             nIndex += 2;  // low_prio + hi_prio
 
             // 4. the seq_id
-            data.seq_id = (int)buf[nIndex] * 256 + (int)buf[nIndex + 1];
+            data.seq_id = buf[nIndex] * 256 + buf[nIndex + 1];
             nIndex += 2;
 
             // 5. command type
-            data.command_type = (NET_PROTOCOL_CMDTYPE)((int)buf[nIndex] * 256 + (int)buf[nIndex + 1]);
+            data.command_type = (NET_PROTOCOL_CMDTYPE)(buf[nIndex] * 256 + buf[nIndex + 1]);
             nIndex += 2;
 
             // 6. op code
-            data.op_code = (NET_PROTOCOL_OPCODE)((int)buf[nIndex] * 256 + (int)buf[nIndex + 1]);
+            data.op_code = (NET_PROTOCOL_OPCODE)(buf[nIndex] * 256 + buf[nIndex + 1]);
             nIndex += 2;
 
             // 7. length of the command (the value of variable nIndex could be up to 16)
-            int bufLength = (int)buf[nIndex] * 256 + (int)buf[nIndex + 1];
+            int bufLength = buf[nIndex] * 256 + buf[nIndex + 1];
             nIndex += 2;
 
             // 8. payload content
@@ -175,7 +175,7 @@ namespace BriroNia
             nIndex += 1;
 
             // Audio Port
-            avInfo.audio_port = string.Format("{0:d}", (int)buf[nIndex] * 256 + (int)buf[nIndex + 1]);
+            avInfo.audio_port = string.Format("{0:d}", buf[nIndex] * 256 + buf[nIndex + 1]);
             nIndex += 2;
 
             // Serial Port Number, Total number of second PC IP settings.

@@ -139,32 +139,32 @@ namespace BriroNia
                 {
                     case -1:
                         break;
-                    case (int)(char)0xFF:
+                    case 0xFF:
                         {
                             int inputverb = tcpSocket.GetStream().ReadByte();
                             if (inputverb == -1) break;
                             switch (inputverb)
                             {
-                                case (int)(char)0xFF:
+                                case 0xFF:
                                     {
                                         sb.Append((char)inputverb);
                                         break;
                                     }
-                                case (int)(char)0xFB:
-                                case (int)(char)0xFC:
-                                case (int)(char)0xFD:
-                                case (int)(char)0xFE:
+                                case 0xFB:
+                                case 0xFC:
+                                case 0xFD:
+                                case 0xFE:
                                     {
                                         int inputoption = tcpSocket.GetStream().ReadByte();
                                         if (inputoption == -1) break;
-                                        tcpSocket.GetStream().WriteByte((byte)0xFF);
-                                        if (inputoption == (int)(char)0x03)
+                                        tcpSocket.GetStream().WriteByte(0xFF);
+                                        if (inputoption == 0x03)
                                             tcpSocket.GetStream().WriteByte(
-                                            inputverb == (int)(char)0xFD ?
+                                            inputverb == 0xFD ?
                                              (byte)0xFB : (byte)0xFD);
                                         else
                                             tcpSocket.GetStream().WriteByte(
-                                            inputverb == (int)(char)0xFD ?
+                                            inputverb == 0xFD ?
                                             (byte)0xFC : (byte)0xFE);
                                         tcpSocket.GetStream().WriteByte((byte)inputoption);
                                         break;
