@@ -57,7 +57,7 @@ namespace BriroNia
             {
                 // The default filter captures only replies on the command port 48689 that are
                 // addressed to this host.
-                OpenIf(PCapDevice, "udp and port 48689 and dst " + localIP);
+                OpenIf(PCapDevice, "udp and port " + NetUtil.CMD_PORT + " and dst " + localIP);
             }
             else
             {
@@ -87,7 +87,7 @@ namespace BriroNia
             LocalNetInfo.s_mac = LocalNetInfo.ma_mac.ToString();
             // ToValue returns the 48-bit MAC in the low bytes; on little-endian x86, bytes 5..0
             // give the MAC in big-endian order.
-            UInt64 v = (UInt64)(LocalNetInfo.ma_mac.ToValue());
+            UInt64 v = LocalNetInfo.ma_mac.ToValue();
             byte[] bsmac64 = BitConverter.GetBytes(v);
             //ma.ToValue returns the 48bit address as an integer.
             //convert it to array of bytes in big endian
@@ -104,7 +104,7 @@ namespace BriroNia
             Logger.ToLog("GetIFDevByIP: allDevices count=" + allDevices.Count());
             for (int i = 0; i != allDevices.Count(); i++)
             {
-                foreach (DeviceAddress addr in ((PacketDevice)allDevices[i]).Addresses)
+                foreach (DeviceAddress addr in allDevices[i].Addresses)
                 {
                     Logger.ToLog("address=" + addr.Address.ToString());
                     // The address text is a family name, a space and the IP, e.g. "Internet 127.0.0.1".

@@ -176,7 +176,7 @@ namespace BriroNia
             {
                 PCapManager.PCapDevice = PCapManager.GetIFDevByIP(localIP);
                 PCapManager.InitLocalNetInfo(localIP, PCapManager.PCapDevice);
-                PCapManager.OpenIf(PCapManager.PCapDevice, "udp and port 7777 and dst " + localIP);
+                PCapManager.OpenIf(PCapManager.PCapDevice, "udp and port " + APManager.SNAPSHOT_PORT + " and dst " + localIP);
             }
         }
 
