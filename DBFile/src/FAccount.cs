@@ -31,11 +31,11 @@ namespace DBFile
             {
                 switch (col_index)
                 {
-                    case 0: return id;
-                    case 1: return username;
-                    case 2: return password;
-                    case 3: return role;
-                    case 4: return department_id;
+                    case COL_IND_ID: return id;
+                    case COL_IND_USERNAME: return username;
+                    case COL_IND_PASSWORD: return password;
+                    case COL_IND_ROLE: return role;
+                    case COL_IND_DEPARTMENT_ID: return department_id;
                     default:
                         return null;
                 }
@@ -44,11 +44,11 @@ namespace DBFile
             {
                 switch (col_index)
                 {
-                    case 0: id = value; break;
-                    case 1: username = value; break;
-                    case 2: password = value; break;
-                    case 3: role = value; break;
-                    case 4: department_id = value; break;
+                    case COL_IND_ID: id = value; break;
+                    case COL_IND_USERNAME: username = value; break;
+                    case COL_IND_PASSWORD: password = value; break;
+                    case COL_IND_ROLE: role = value; break;
+                    case COL_IND_DEPARTMENT_ID: department_id = value; break;
                 }
             }
         }
@@ -59,11 +59,11 @@ namespace DBFile
 
         public FAccount(DataRow dr)
         {
-            this[0] = dr[0].ToString();
-            this[1] = dr[1].ToString();
-            this[2] = dr[2].ToString();
-            this[3] = dr[3].ToString();
-            this[4] = dr[4].ToString();
+            this[COL_IND_ID] = dr[COL_IND_ID].ToString();
+            this[COL_IND_USERNAME] = dr[COL_IND_USERNAME].ToString();
+            this[COL_IND_PASSWORD] = dr[COL_IND_PASSWORD].ToString();
+            this[COL_IND_ROLE] = dr[COL_IND_ROLE].ToString();
+            this[COL_IND_DEPARTMENT_ID] = dr[COL_IND_DEPARTMENT_ID].ToString();
         }
 
         public string ID
@@ -127,7 +127,7 @@ namespace DBFile
 
         public int Add(string new_id)
         {
-            this[0] = new_id;
+            this[COL_IND_ID] = new_id;
             string data = FormatRecord();
             return FObject.AddData(TABLE_NAME, data, Convert.ToInt32(new_id));
         }
@@ -139,7 +139,7 @@ namespace DBFile
         public int Update()
         {
             int k = 0;
-            if (int.TryParse(this[0], out k))
+            if (int.TryParse(this[COL_IND_ID], out k))
             {
                 return FObject.UpdateData(TABLE_NAME, FormatRecord(), k);
             }
@@ -182,7 +182,7 @@ namespace DBFile
             DataTable dt = FObject.GetAllData(FAccount.TABLE_NAME);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                if (dt.Rows[i][1].ToString().Equals(username) && PasswordMatches(password, dt.Rows[i][2].ToString()))
+                if (dt.Rows[i][COL_IND_USERNAME].ToString().Equals(username) && PasswordMatches(password, dt.Rows[i][COL_IND_PASSWORD].ToString()))
                 {
                     fa = new FAccount(dt.Rows[i]);
                     return 1;

@@ -72,7 +72,7 @@ namespace DBFile
             if (dt == null) return null;
             foreach (DataRow dr in dt.Rows)
             {
-                if (dr[0].ToString().Trim().Equals(k))
+                if (dr[COL_IND_K].ToString().Trim().Equals(k))
                 {
                     return new FChannel(dr);
                 }

@@ -24,10 +24,10 @@ namespace DBFile
         /// </summary>
         public FClassPeriod(DataRow dr)
         {
-            this[0] = dr[0].ToString();
-            this[1] = dr[1].ToString();
-            this[2] = dr[2].ToString();
-            this[3] = dr[3].ToString();
+            this[COL_IND_ID] = dr[COL_IND_ID].ToString();
+            this[COL_IND_NAME] = dr[COL_IND_NAME].ToString();
+            this[COL_IND_STIME] = dr[COL_IND_STIME].ToString();
+            this[COL_IND_ETIME] = dr[COL_IND_ETIME].ToString();
         }
 
         #endregion
@@ -111,7 +111,7 @@ namespace DBFile
         {
             // Convert.ToInt32 throws on a non-numeric id and turns null into 0. The id is set on
             // the record before the line is built.
-            this[0] = new_id;
+            this[COL_IND_ID] = new_id;
             string ret = FormatRecord();
             return AddData(TABLE_NAME, ret, Convert.ToInt32(new_id));
         }
@@ -141,7 +141,7 @@ namespace DBFile
         {
             int id = 0;
             // Nothing is written and 0 is returned when the id cannot be parsed.
-            if (Int32.TryParse(this[0], out id))
+            if (Int32.TryParse(this[COL_IND_ID], out id))
             {
                 return UpdateData(TABLE_NAME, FormatRecord(), id);
             }

@@ -24,8 +24,8 @@ namespace DBFile
             {
                 switch (col_index)
                 {
-                    case 0: return id;
-                    case 1: return name;
+                    case COL_IND_ID: return id;
+                    case COL_IND_NAME: return name;
                 }
                 return null;
             }
@@ -33,8 +33,8 @@ namespace DBFile
             {
                 switch (col_index)
                 {
-                    case 0: id = value; break;
-                    case 1: name = value; break;
+                    case COL_IND_ID: id = value; break;
+                    case COL_IND_NAME: name = value; break;
                 }
             }
         }
@@ -45,8 +45,8 @@ namespace DBFile
 
         public FDepartment(DataRow dr)
         {
-            this[0] = dr[0].ToString();
-            this[1] = dr[1].ToString();
+            this[COL_IND_ID] = dr[COL_IND_ID].ToString();
+            this[COL_IND_NAME] = dr[COL_IND_NAME].ToString();
         }
 
         public static FDepartment GetDepartmentById(string id)
@@ -55,7 +55,7 @@ namespace DBFile
             if (dt == null) return null;
             for (int k = 0; k < dt.Rows.Count; k++)
             {
-                if (dt.Rows[k][0].ToString().Equals(id))
+                if (dt.Rows[k][COL_IND_ID].ToString().Equals(id))
                 {
                     return new FDepartment(dt.Rows[k]);
                 }
@@ -88,7 +88,7 @@ namespace DBFile
 
         public int Add(string new_id)
         {
-            this[0] = new_id;
+            this[COL_IND_ID] = new_id;
             string data = FormatRecord();
             return FObject.AddData(TABLE_NAME, data, Convert.ToInt32(new_id));
         }
@@ -100,7 +100,7 @@ namespace DBFile
         public int Update()
         {
             int k = 0;
-            if (int.TryParse(this[0], out k))
+            if (int.TryParse(this[COL_IND_ID], out k))
             {
                 return FObject.UpdateData(TABLE_NAME, FormatRecord(), k);
             }

@@ -63,7 +63,7 @@ namespace DBFile
 
             foreach (DataRow dr in AllDevices.Rows)
             {
-                int id = Convert.ToInt32(dr[0].ToString());
+                int id = Convert.ToInt32(dr[COL_IND_ID].ToString());
                 if (id > n) n = id;
             }
             max_seq_no = string.Format("{0}", n);
@@ -80,11 +80,11 @@ namespace DBFile
 
                 DataRow dr = AllDevices.NewRow();
 
-                dr[0] = max_seq_no;
-                dr[1] = fd[FDevice.COL_IND_DEVICE_TYPE];
-                dr[2] = fd[FDevice.COL_IND_IP];
-                dr[3] = fd[FDevice.COL_IND_MAC];
-                dr[4] = fd[FDevice.COL_IND_NAME];
+                dr[COL_IND_ID] = max_seq_no;
+                dr[COL_IND_DEVICE_TYPE] = fd[FDevice.COL_IND_DEVICE_TYPE];
+                dr[COL_IND_IP] = fd[FDevice.COL_IND_IP];
+                dr[COL_IND_MAC] = fd[FDevice.COL_IND_MAC];
+                dr[COL_IND_NAME] = fd[FDevice.COL_IND_NAME];
 
                 AllDevices.Rows.Add(dr);
             }
@@ -101,12 +101,12 @@ namespace DBFile
                 if (AllDevices == null) return;
                 foreach (DataRow dr in AllDevices.Rows)
                 {
-                    if (dr[0].ToString().Equals(fd[0].ToString()))
+                    if (dr[COL_IND_ID].ToString().Equals(fd[COL_IND_ID].ToString()))
                     {
-                        dr[1] = fd[COL_IND_DEVICE_TYPE];
-                        dr[2] = fd[COL_IND_IP];
-                        dr[3] = fd[COL_IND_MAC];
-                        dr[4] = fd[COL_IND_NAME];
+                        dr[COL_IND_DEVICE_TYPE] = fd[COL_IND_DEVICE_TYPE];
+                        dr[COL_IND_IP] = fd[COL_IND_IP];
+                        dr[COL_IND_MAC] = fd[COL_IND_MAC];
+                        dr[COL_IND_NAME] = fd[COL_IND_NAME];
                         break;
                     }
                 }

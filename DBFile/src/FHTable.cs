@@ -51,9 +51,9 @@ namespace DBFile
             if (dt == null) return null;
             foreach (DataRow dr in dt.Rows)
             {
-                if (dr[0].ToString().Trim().Equals(k))
+                if (dr[COL_IND_K].ToString().Trim().Equals(k))
                 {
-                    return dr[1].ToString();
+                    return dr[COL_IND_V].ToString();
                 }
             }
             return null;

@@ -124,7 +124,7 @@ namespace DBFile
         {
             // The id is stored in column 0 first so the formatted line and the AddData key are the
             // same value.
-            this[0] = new_id;
+            this[COL_IND_ID] = new_id;
             string ret = FormatRecord();
             return AddData(TABLE_NAME, ret, Convert.ToInt32(new_id));
         }
@@ -145,7 +145,7 @@ namespace DBFile
         {
             int id = 0;
             // Returns 0 without writing when column 0 is not a valid integer.
-            if (Int32.TryParse(this[0], out id))
+            if (Int32.TryParse(this[COL_IND_ID], out id))
             {
                 return UpdateData(TABLE_NAME, FormatRecord(), id);
             }

@@ -24,11 +24,11 @@ namespace DBFile
         /// </summary>
         public FTemplate(DataRow dr)
         {
-            this[0] = dr[0].ToString();
-            this[1] = dr[1].ToString();
-            this[3] = dr[3].ToString();
-            this[2] = dr[2].ToString();
-            this[4] = dr[4].ToString();
+            this[COL_IND_ID] = dr[COL_IND_ID].ToString();
+            this[COL_IND_NAME] = dr[COL_IND_NAME].ToString();
+            this[COL_IND_TILES] = dr[COL_IND_TILES].ToString();
+            this[COL_IND_WXH] = dr[COL_IND_WXH].ToString();
+            this[COL_IND_HOTKEY] = dr[COL_IND_HOTKEY].ToString();
         }
 
         #endregion
@@ -121,7 +121,7 @@ namespace DBFile
             // The id is written into the record before formatting so the stored line and the key
             // passed to AddData agree. Convert.ToInt32 throws FormatException on a non-numeric id;
             // a null id becomes 0.
-            this[0] = new_id;
+            this[COL_IND_ID] = new_id;
             string ret = FormatRecord();
             return AddData(TABLE_NAME, ret, Convert.ToInt32(new_id));
         }
@@ -151,7 +151,7 @@ namespace DBFile
         {
             int id = 0;
             // A record whose id is missing or non-numeric is not written, and 0 is returned.
-            if (Int32.TryParse(this[0], out id))
+            if (Int32.TryParse(this[COL_IND_ID], out id))
             {
                 return UpdateData(TABLE_NAME, FormatRecord(), id);
             }
