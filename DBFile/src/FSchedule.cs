@@ -72,7 +72,7 @@ namespace DBFile
             for (int k = dt.Rows.Count - 1; k >= 0; k--)
             {
                 DataRow dr = dt.Rows[k];
-                if (!dr[2].ToString().Equals(action_id))
+                if (!dr[COL_IND_ACTION_ID].ToString().Equals(action_id))
                 {
                     dr.Delete();
                     continue;
@@ -89,8 +89,8 @@ namespace DBFile
             if (dt == null) return null;
             string current_date = String.Format("{0:d4}/{1:d2}/{2:d2}",
                  DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-            bool executed = false;
-            bool date_comp = false;
+            bool not_executed = false;
+            bool not_today = false;
             bool is_daily_or_weekly = false;
             bool is_plan = false;
 
@@ -98,8 +98,8 @@ namespace DBFile
             {
                 DataRow dr = dt.Rows[k];
                 is_plan = dr[COL_IND_ACTION_DATETIME].ToString().StartsWith("P");
-                executed = !dr[COL_IND_EXECUTED].ToString().Equals("Y");
-                date_comp = !dr[COL_IND_EXECUTE_DATE].ToString().Equals(current_date);
+                not_executed = !dr[COL_IND_EXECUTED].ToString().Equals("Y");
+                not_today = !dr[COL_IND_EXECUTE_DATE].ToString().Equals(current_date);
                 string cycle = dr[COL_IND_CYCLE].ToString();
                 is_daily_or_weekly = (cycle.Equals("D") || cycle.Equals("W"));
                 if (dr[COL_IND_CYCLE_PARAM_2].ToString().Equals("disabled"))
@@ -107,7 +107,7 @@ namespace DBFile
                     dr.Delete();
                     continue;
                 }
-                if (executed || (date_comp && is_daily_or_weekly))
+                if (not_executed || (not_today && is_daily_or_weekly))
                 {
                     continue;
                 }
@@ -122,17 +122,17 @@ namespace DBFile
                 DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             DataTable dt = FObject.GetAllData(TABLE_NAME);
             if (dt == null) return null;
-            bool executed = false;
-            bool date_comp = false;
-            bool is_weekly = false;
+            bool not_executed = false;
+            bool not_today = false;
+            bool is_daily_or_weekly = false;
             for (int k = dt.Rows.Count - 1; k >= 0; k--)
             {
                 DataRow dr = dt.Rows[k];
-                executed = !dr[COL_IND_EXECUTED].ToString().Equals("Y");
-                date_comp = !dr[COL_IND_EXECUTE_DATE].ToString().Equals(current_date);
+                not_executed = !dr[COL_IND_EXECUTED].ToString().Equals("Y");
+                not_today = !dr[COL_IND_EXECUTE_DATE].ToString().Equals(current_date);
                 string cycle = dr[COL_IND_CYCLE].ToString();
-                is_weekly = (cycle.Equals("W") || cycle.Equals("D"));
-                if (executed || (date_comp && is_weekly))
+                is_daily_or_weekly = (cycle.Equals("W") || cycle.Equals("D"));
+                if (not_executed || (not_today && is_daily_or_weekly))
                 {
                     continue;
                 }
@@ -157,7 +157,7 @@ namespace DBFile
             if (dt == null) return null;
             for (int k = 0; k < dt.Rows.Count; k++)
             {
-                if (dt.Rows[k][0].ToString().Equals(id))
+                if (dt.Rows[k][COL_IND_ID].ToString().Equals(id))
                 {
                     return dt.Rows[k];
                 }
@@ -166,7 +166,7 @@ namespace DBFile
         }
         public int Add(string new_id)
         {
-            this[0] = new_id;
+            this[COL_IND_ID] = new_id;
             string data = FormatRecord();
             return FObject.AddData(TABLE_NAME, data, Convert.ToInt32(new_id));
         }
@@ -178,7 +178,7 @@ namespace DBFile
         public int Update()
         {
             int k = 0;
-            if (int.TryParse(this[0], out k))
+            if (int.TryParse(this[COL_IND_ID], out k))
             {
                 return FObject.UpdateData(TABLE_NAME, FormatRecord(), k);
             }
