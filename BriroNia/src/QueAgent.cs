@@ -51,30 +51,30 @@ namespace BriroNia
         /// <summary>
         /// Shared between the sender thread and IPCClient.Go; every use locks it.
         /// </summary>
-        static Queue<QueMsg> _Que1 = new Queue<QueMsg>();
+        static Queue<QueMsg> _Que = new Queue<QueMsg>();
 
         public static void SendQueMsg(QueMsg qmsg)
         {
             // Holds at most four pending messages; once more than three are waiting, they are all
             // dropped before the new one is added.
-            lock (_Que1)
+            lock (_Que)
             {
-                if (_Que1.Count > 3)
+                if (_Que.Count > 3)
                 {
                     Logger.ToLog("Que count > 3");
-                    _Que1.Clear();
+                    _Que.Clear();
                 }
-                _Que1.Enqueue(qmsg);
+                _Que.Enqueue(qmsg);
             }
         }
 
         public static QueMsg FetchQueMsg()
         {
-            lock (_Que1)
+            lock (_Que)
             {
-                if (_Que1.Count > 0)
+                if (_Que.Count > 0)
                 {
-                    return _Que1.Dequeue();
+                    return _Que.Dequeue();
                 }
                 return null;
             }
