@@ -43,7 +43,7 @@ namespace BriroNia
         /// </summary>
         public void Go()
         {
-            NetHelper csp = new NetHelper();
+            NetHelper agent = new NetHelper();
             while (true)
             {
                 QueMsg msg = QueAgent.FetchQueMsg();
@@ -66,7 +66,7 @@ namespace BriroNia
                     byte[] rets = null;
                     // A failed or empty reply leaves RetQue empty, so QueMsg.Receive times out and
                     // returns null.
-                    int ret = csp.ReceiveData(Client, ref rets, 0);
+                    int ret = agent.ReceiveData(Client, ref rets, 0);
                     if (ret > 0)
                     {
                         string retmsg = Encoding.Default.GetString(rets, 0, ret);

@@ -59,12 +59,12 @@ namespace BriroNia
             byte[] rbs = Encoding.Default.GetBytes(retmsg);
             // Uses the same 2-byte length prefix that NetHelper reads; a reply over 65535 bytes
             // would give a wrong length.
-            byte[] rbs1 = new byte[rbs.Length + 2];
-            rbs1[0] = (byte)(rbs.Length / 256);
-            rbs1[1] = (byte)(rbs.Length % 256);
-            Array.Copy(rbs, 0, rbs1, 2, rbs.Length);
+            byte[] frame = new byte[rbs.Length + 2];
+            frame[0] = (byte)(rbs.Length / 256);
+            frame[1] = (byte)(rbs.Length % 256);
+            Array.Copy(rbs, 0, frame, 2, rbs.Length);
             try{
-	            s.Send(rbs1, SocketFlags.None);
+	            s.Send(frame, SocketFlags.None);
             } catch(Exception e){
             	Logger.ToLog(e.ToString());
             }
