@@ -83,12 +83,12 @@ namespace BriroNia.SoIPAgent
                     CommandInBin = new List<byte>();
                     foreach (string cmd_part in cmd.Split(new char[]{' '},StringSplitOptions.RemoveEmptyEntries))
 	                {
-                        byte tmplt;
+                        byte cmd_byte;
                         // A token that is not a one-byte hex value is skipped without error, so
                         // "01 ZZ 0D" yields 01 0D, and "1FF" is dropped as too large.
-                        if (byte.TryParse(cmd_part, System.Globalization.NumberStyles.HexNumber, null, out tmplt))
+                        if (byte.TryParse(cmd_part, System.Globalization.NumberStyles.HexNumber, null, out cmd_byte))
                         {
-                            CommandInBin.Add(tmplt);
+                            CommandInBin.Add(cmd_byte);
                         }
 	                }
                 }
@@ -145,10 +145,10 @@ namespace BriroNia.SoIPAgent
                         }
                         else
                         {
-                            byte tmplt;
-                            if (byte.TryParse(cmd_part, System.Globalization.NumberStyles.HexNumber, null, out tmplt))
+                            byte cmd_byte;
+                            if (byte.TryParse(cmd_part, System.Globalization.NumberStyles.HexNumber, null, out cmd_byte))
                             {
-                                CommandInBin.Add(tmplt);
+                                CommandInBin.Add(cmd_byte);
                             }
                         }
                     }
