@@ -218,10 +218,10 @@ namespace BriroNia
                     }
                     System.Threading.Thread.Sleep(10);
                 }
-                foreach (AVInfo kv in AV950.slTxList.Values)
+                foreach (AVInfo tx in AV950.slTxList.Values)
                 {
-                    if (kv.mac == "") continue;
-                    APManager.SendSnapshot(kv, 1, 0);
+                    if (tx.mac == "") continue;
+                    APManager.SendSnapshot(tx, 1, 0);
                 }
                 System.Threading.Interlocked.Increment(ref ExecutionFlag);
             });
