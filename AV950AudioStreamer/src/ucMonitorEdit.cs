@@ -21,8 +21,7 @@ namespace AV950AudioStreamer
         public void LoadMonitor(string monitor)
         {
             // The hidden label keeps the monitor name even if the visible box is edited.
-            string sMonitor = this.txtMonitor.Text = this.lblHiddenMonitor.Text = monitor;
-            this.Monitor = sMonitor;
+            this.Monitor = this.txtMonitor.Text = this.lblHiddenMonitor.Text = monitor;
             var monitorCmds = Form1.gSoIPCommandSettings.GetSoIPCommandByMonitor(monitor);
             if (monitorCmds.Count > 0)
             {
